@@ -15,7 +15,7 @@ using MvvmDialogs.FrameworkDialogs.MessageBox;
 using ZalveLor.Helpers;
 using ZalveLor.View;
 using Microsoft.WindowsAPICodePack.Dialogs;
-using Lanvato.Core.Utils;
+using Mcl.Core.Utils;
 
 namespace ZalveLor.DialogService
 {

@@ -6,7 +6,7 @@ using System.Windows;
 using System.Windows.Interop;
 using System.Windows.Threading;
 using GalaSoft.MvvmLight;
-using Lanvato.Core.Utils;
+using Mcl.Core.Utils;
 using ZalveLor.Helpers;
 using ComponentDispatcher = System.Windows.Interop.ComponentDispatcher;
 

@@ -10,6 +10,8 @@ using Timer = System.Timers.Timer;
 
 namespace ZalveLor.Controls.CustomComboBox
 {
+    using Popup = System.Windows.Controls.Primitives.Popup;
+
     /// <summary>
     /// ComboBox whose template must contain a ListBox named PART_ListBox, which holds the
     /// multi-selection, and a Popup named PART_Popup.

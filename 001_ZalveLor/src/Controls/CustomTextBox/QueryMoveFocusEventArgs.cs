@@ -6,3 +6,13 @@ namespace ZalveLor.Controls.CustomTextBox
     /// </summary>
     public delegate void QueryMoveFocusEventHandler(object sender, QueryMoveFocusEventArgs e);
 }
+
+namespace ZalveLor.Controls.CustomTextBox
+{
+    /// <summary>
+    /// 询问能否移走焦点的事件参数。
+    /// </summary>
+    public class QueryMoveFocusEventArgs : System.Windows.RoutedEventArgs
+    {
+    }
+}
