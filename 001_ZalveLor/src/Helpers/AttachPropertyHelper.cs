@@ -78,10 +78,6 @@ namespace ZalveLor.Helpers
             obj.SetValue(IsCheckedProperty, value);
         }
 
-        /// <summary>
-        /// Registered as ICommand, so SetValue rejects the int this setter takes at run time; only
-        /// a command assigned from XAML or through SetValue with an ICommand is stored.
-        /// </summary>
         public static readonly DependencyProperty SearchCommandProperty =
          DependencyProperty.RegisterAttached("SearchCommand", typeof(ICommand), typeof(AttachPropertyHelper), new UIPropertyMetadata(null));
 
@@ -90,16 +86,12 @@ namespace ZalveLor.Helpers
             return (ICommand)d.GetValue(SearchCommandProperty);
         }
 
-        public static void SetSearchCommand(DependencyObject obj, int value)
+        public static void SetSearchCommand(DependencyObject obj, ICommand value)
         {
             // 搜索按钮命令
             obj.SetValue(SearchCommandProperty, value);
         }
 
-        /// <summary>
-        /// Same registration as SearchCommand: typed ICommand with a null default, while its setter
-        /// takes an int.
-        /// </summary>
         public static readonly DependencyProperty ClearCommandProperty =
       DependencyProperty.RegisterAttached("ClearCommand", typeof(ICommand), typeof(AttachPropertyHelper), new UIPropertyMetadata(null));
 
@@ -108,16 +100,12 @@ namespace ZalveLor.Helpers
             return (ICommand)d.GetValue(ClearCommandProperty);
         }
 
-        public static void SetClearCommand(DependencyObject obj, int value)
+        public static void SetClearCommand(DependencyObject obj, ICommand value)
         {
             // 清理按钮命令
             obj.SetValue(ClearCommandProperty, value);
         }
 
-        /// <summary>
-        /// Same registration as SearchCommand: typed ICommand with a null default, while its setter
-        /// takes an int.
-        /// </summary>
         public static readonly DependencyProperty OpenCommandProperty =
         DependencyProperty.RegisterAttached("OpenCommand", typeof(ICommand), typeof(AttachPropertyHelper), new UIPropertyMetadata(null));
 
@@ -126,7 +114,7 @@ namespace ZalveLor.Helpers
             return (ICommand)d.GetValue(OpenCommandProperty);
         }
 
-        public static void SetOpenCommand(DependencyObject obj, int value)
+        public static void SetOpenCommand(DependencyObject obj, ICommand value)
         {
             // 打开按钮命令
             obj.SetValue(OpenCommandProperty, value);

@@ -39,8 +39,8 @@ namespace ZalveLor.Controls.ProgressBar
 
         public Brush BorderColor
         {
-            get { return (Brush)GetValue(BorderBrushProperty); }
-            set { SetValue(BorderBrushProperty, value); }
+            get { return (Brush)GetValue(BorderColorProperty); }
+            set { SetValue(BorderColorProperty, value); }
         }
 
         public Brush BackgroundColor
