@@ -1,5 +1,4 @@
 using Mcl.Core.Utils;
-using Mcl.Core.Debug;
 using Updater.Config;
 using Updater.Manager.Log;
 

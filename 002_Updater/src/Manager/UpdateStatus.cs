@@ -1,5 +1,4 @@
 using System.Runtime.CompilerServices;
-using Mcl.Core.Debug;
 using Mcl.Core.Utils;
 using Updater.Helper;
 

@@ -1,4 +1,5 @@
 using Mcl.Core.Utils;
+using Updater.Helper;
 using System;
 using Newtonsoft.Json;
 

@@ -1,0 +1,8 @@
+using GalaSoft.MvvmLight;
+
+namespace Updater.ViewModel
+{
+    public class HiddenViewModel : ViewModelBase
+    {
+    }
+}
