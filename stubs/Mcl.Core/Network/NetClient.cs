@@ -48,7 +48,7 @@ namespace Mcl.Core.Network
             this.baseUrl = baseUrl;
         }
 
-        public Uri BuildUri(NetRequest request)
+        private Uri BuildUri(NetRequest request)
         {
             if (Uri.TryCreate(request.Resource, UriKind.Absolute, out var absolute) && (absolute.Scheme == Uri.UriSchemeHttp || absolute.Scheme == Uri.UriSchemeHttps))
             {
