@@ -17,6 +17,7 @@ namespace Updater
         {
             EmbedFileHelper.LoadDll();
             UpdateManager.Instance.InitialApp();
+            DCManager.Instance.DCWebUrl = UpdateManager.AppConfig.DCWebUrl;
             DumpManager.Instance.SetUnhandledException();
             if (UpdateManager.AppConfig.TestDump)
             {

@@ -9,7 +9,7 @@ using System.Threading;
 namespace GalmeBex.Tests
 {
     /// <summary>
-    /// An HTTP server on 127.0.0.1 for the tests: GET answers the text set for a path (404 when none),
+    /// An HTTP server on 127.0.0.1 for the tests: GET answers the text or the file set for a path (404 when none),
     /// POST bodies are kept by path.
     /// </summary>
     public sealed class LocalServer : IDisposable
@@ -30,6 +30,8 @@ namespace GalmeBex.Tests
         public string BaseUrl { get; }
 
         public ConcurrentDictionary<string, string> Pages { get; } = new ConcurrentDictionary<string, string>();
+
+        public ConcurrentDictionary<string, byte[]> Files { get; } = new ConcurrentDictionary<string, byte[]>();
 
         public ConcurrentDictionary<string, BlockingCollection<string>> Posts { get; } = new ConcurrentDictionary<string, BlockingCollection<string>>();
 
@@ -77,9 +79,9 @@ namespace GalmeBex.Tests
                         PostsTo(path).Add(reader.ReadToEnd());
                     }
                 }
-                else if (Pages.TryGetValue(path, out var page))
+                else if (Pages.TryGetValue(path, out var page) || Files.ContainsKey(path))
                 {
-                    var bytes = Encoding.UTF8.GetBytes(page);
+                    var bytes = page != null ? Encoding.UTF8.GetBytes(page) : Files[path];
                     context.Response.ContentLength64 = bytes.Length;
                     context.Response.OutputStream.Write(bytes, 0, bytes.Length);
                 }

@@ -1,8 +1,12 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Security.Cryptography;
 using Mcl.Core.Utils;
 using Newtonsoft.Json.Linq;
+using SharpCompress.Archives;
+using SharpCompress.Archives.Zip;
+using SharpCompress.Common;
 using Updater.Helper;
 using Updater.Manager;
 using Updater.Manager.Log;
@@ -70,6 +74,47 @@ namespace GalmeBex.Tests
             {
                 UpdateManager.Config.BaseUrl = baseUrl;
             }
+        }
+
+        [Fact]
+        public void StartUpdateInstallsAPatchWithItsRightMd5Only()
+        {
+            string exe = InstallProduct();
+            byte[] archive;
+            using (var zip = ZipArchive.Create())
+            using (var stream = new MemoryStream())
+            {
+                // The test assembly, of file version 1.0.1.0, stands as the new product exe.
+                zip.AddEntry(UpdateManager.ProductName + ".exe", new FileInfo(typeof(UpdaterTests).Assembly.Location));
+                zip.SaveTo(stream, CompressionType.Deflate);
+                archive = stream.ToArray();
+            }
+            string md5;
+            using (var hash = MD5.Create())
+            {
+                md5 = BitConverter.ToString(hash.ComputeHash(archive)).Replace("-", "").ToLowerInvariant();
+            }
+            fixture.Server.Files["/1.0.1.0.7z"] = archive;
+            var manager = UpdateManager.Instance;
+            void ServePatchList(string served) => fixture.Server.Pages["/patchlist.txt"] =
+                "\"1.0.0.0\": {\"size\": 10, \"url\": \"http://127.0.0.1/1.0.0.0.7z\", \"md5\": \"\"}, " +
+                $"\"1.0.1.0\": {{\"size\": {archive.Length}, \"url\": \"{fixture.Server.BaseUrl}1.0.1.0.7z\", \"md5\": \"{served}\"}}";
+
+            ServePatchList(new string('0', 32));
+            Assert.True(manager.CheckUpdate());
+            Assert.False(manager.StartUpdate());
+            Assert.Equal(UpdateStatus.ERROR, manager.Status);
+            Assert.Contains("1.0.1.0", manager.GetStatusMessage());
+            Assert.Equal("1.0.0.0", FileVersionInfo.GetVersionInfo(exe).FileVersion);
+
+            ServePatchList(md5);
+            Assert.True(manager.CheckUpdate());
+            Assert.True(manager.StartUpdate());
+            Assert.Equal(UpdateStatus.FINISH, manager.Status);
+            Assert.Equal(1, manager.DownloadPercent);
+            Assert.Equal("1.0.1.0", FileVersionInfo.GetVersionInfo(exe).FileVersion);
+            Assert.False(Directory.Exists(LocalDataHelper.PatchPath));
+            manager.Status = UpdateStatus.START_UPDATE;
         }
 
         [Fact]

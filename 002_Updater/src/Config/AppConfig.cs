@@ -7,6 +7,7 @@ namespace Updater.Config
     {
         public String LogUpdateUrl { get; set; } = "https://updatelog.example/salog/update";
         public String LogCrashUrl { get; set; } = "https://updatelog.example/salog";
+        public String DCWebUrl { get; set; } = "https://updatelog.example/dc";
 
         public bool TestDump { get; set; }
 
