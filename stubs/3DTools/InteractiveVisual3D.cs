@@ -39,7 +39,9 @@ namespace _3DTools
                 return;
             }
 
-            var material = new DiffuseMaterial(new VisualBrush(visual));
+            // Texture coordinates map onto the whole Visual, not onto the bounding box of each mesh's coordinates.
+            var brush = new VisualBrush(visual) { ViewportUnits = BrushMappingMode.Absolute, TileMode = TileMode.None };
+            var material = new DiffuseMaterial(brush);
             Content = new GeometryModel3D(geometry, material) { BackMaterial = isBackVisible ? material : null };
         }
     }

@@ -29,6 +29,14 @@ namespace MvvmDialogs
     }
 
     /// <summary>
+    /// 模态对话框的视图模型：DialogResult 改变时，服务把它交给对话框窗口。
+    /// </summary>
+    public interface IModalDialogViewModel : INotifyPropertyChanged
+    {
+        bool? DialogResult { get; }
+    }
+
+    /// <summary>
     /// 以视图模型打开对话框与系统对话框，owner 为宿主窗口的 DataContext。
     /// </summary>
     public interface IDialogService
@@ -64,9 +72,34 @@ namespace MvvmDialogs
             CreateDialog(ownerViewModel, viewModel).Show();
         }
 
+        /// <summary>
+        /// 模态地打开对话框；视图模型实现 IModalDialogViewModel 时，其 DialogResult 一改变就交给窗口，并作为结果返回。
+        /// </summary>
         public bool? ShowDialog(INotifyPropertyChanged ownerViewModel, INotifyPropertyChanged viewModel)
         {
-            return CreateDialog(ownerViewModel, viewModel).ShowDialog();
+            IWindow dialog = CreateDialog(ownerViewModel, viewModel);
+            if (!(viewModel is IModalDialogViewModel modal))
+            {
+                return dialog.ShowDialog();
+            }
+
+            PropertyChangedEventHandler handler = (sender, e) =>
+            {
+                if (e.PropertyName == nameof(IModalDialogViewModel.DialogResult))
+                {
+                    dialog.DialogResult = modal.DialogResult;
+                }
+            };
+            modal.PropertyChanged += handler;
+            try
+            {
+                dialog.ShowDialog();
+            }
+            finally
+            {
+                modal.PropertyChanged -= handler;
+            }
+            return modal.DialogResult;
         }
 
         public MessageBoxResult ShowMessageBox(INotifyPropertyChanged ownerViewModel, MessageBoxSettings settings)
