@@ -1,12 +1,19 @@
 using System;
+using System.Collections.Generic;
+using System.ComponentModel;
 using System.Diagnostics;
 using System.IO;
 using System.Security.Cryptography;
+using System.Windows;
+using CommonServiceLocator;
 using Mcl.Core.Utils;
+using MvvmDialogs.FrameworkDialogs.FolderBrowser;
+using MvvmDialogs.FrameworkDialogs.MessageBox;
 using Newtonsoft.Json.Linq;
 using SharpCompress.Archives;
 using SharpCompress.Archives.Zip;
 using SharpCompress.Common;
+using Update.DialogService;
 using Updater.Helper;
 using Updater.Manager;
 using Updater.Manager.Log;
@@ -23,6 +30,61 @@ namespace GalmeBex.Tests
             "\"1.1.5.0\": {\"size\": 11, \"url\": \"http://127.0.0.1/1.1.5.0.7z\", \"md5\": \"\"}";
 
         private readonly UpdaterFixture fixture;
+
+        /// <summary>
+        /// Keeps the texts of the message boxes and answers Cancel, so no retry loop runs.
+        /// </summary>
+        private sealed class RecordingDialogService : ICustomDialogService
+        {
+            public List<string> Messages { get; } = new List<string>();
+
+            public MessageBoxResult ShowCustomMessageBox(INotifyPropertyChanged ownerViewModel, string messageBoxText, MessageBoxButton button, string submitText, string cancelText)
+            {
+                Messages.Add(messageBoxText);
+                return MessageBoxResult.Cancel;
+            }
+
+            public bool ShowCustomLoadingDialog(Action job, string message, int delay, int timeout) => false;
+
+            public void ShowCustomLoading(Action job, string message, int delay, int timeout)
+            {
+            }
+
+            public void Show(INotifyPropertyChanged ownerViewModel, INotifyPropertyChanged viewModel)
+            {
+            }
+
+            public bool? ShowDialog(INotifyPropertyChanged ownerViewModel, INotifyPropertyChanged viewModel) => null;
+
+            public MessageBoxResult ShowMessageBox(INotifyPropertyChanged ownerViewModel, MessageBoxSettings settings) => MessageBoxResult.Cancel;
+
+            public bool? ShowFolderBrowserDialog(INotifyPropertyChanged ownerViewModel, FolderBrowserDialogSettings settings) => null;
+        }
+
+        private sealed class DialogLocator : ServiceLocatorImplBase
+        {
+            public RecordingDialogService Dialogs { get; } = new RecordingDialogService();
+
+            protected override object DoGetInstance(Type serviceType, string key) =>
+                serviceType == typeof(ICustomDialogService) ? Dialogs : null;
+
+            protected override IEnumerable<object> DoGetAllInstances(Type serviceType) => new object[0];
+        }
+
+        private static byte[] Zip(params string[] names)
+        {
+            using (var zip = ZipArchive.Create())
+            using (var stream = new MemoryStream())
+            {
+                // The test assembly, of file version 1.0.1.0, stands as each file.
+                foreach (string name in names)
+                {
+                    zip.AddEntry(name, new FileInfo(typeof(UpdaterTests).Assembly.Location));
+                }
+                zip.SaveTo(stream, CompressionType.Deflate);
+                return stream.ToArray();
+            }
+        }
 
         public UpdaterTests(UpdaterFixture fixture)
         {
@@ -80,22 +142,34 @@ namespace GalmeBex.Tests
         public void StartUpdateInstallsAPatchWithItsRightMd5Only()
         {
             string exe = InstallProduct();
-            byte[] archive;
-            using (var zip = ZipArchive.Create())
-            using (var stream = new MemoryStream())
+            var manager = UpdateManager.Instance;
+            var locator = new DialogLocator();
+            ServiceLocator.SetLocatorProvider(() => locator);
+            try
             {
-                // The test assembly, of file version 1.0.1.0, stands as the new product exe.
-                zip.AddEntry(UpdateManager.ProductName + ".exe", new FileInfo(typeof(UpdaterTests).Assembly.Location));
-                zip.SaveTo(stream, CompressionType.Deflate);
-                archive = stream.ToArray();
+                // A new major version whose package holds two files has no installer to run.
+                fixture.Server.Files["/2.0.0.0.7z"] = Zip("setup.exe", "readme.exe");
+                fixture.Server.Pages["/patchlist.txt"] =
+                    $"\"2.0.0.0\": {{\"size\": 1, \"url\": \"{fixture.Server.BaseUrl}2.0.0.0.7z\", \"md5\": \"\"}}";
+                Assert.True(manager.CheckUpdate());
+                Assert.False(manager.StartUpdate());
+                Assert.Equal(UpdateStatus.ERROR, manager.Status);
+                Assert.Contains("2.0.0.0", manager.GetStatusMessage());
+                Assert.Equal(new[] { "无效的大版本安装包" }, locator.Dialogs.Messages);
+                Assert.Equal("1.0.0.0", FileVersionInfo.GetVersionInfo(exe).FileVersion);
             }
+            finally
+            {
+                ServiceLocator.SetLocatorProvider(null);
+            }
+
+            byte[] archive = Zip(UpdateManager.ProductName + ".exe");
             string md5;
             using (var hash = MD5.Create())
             {
                 md5 = BitConverter.ToString(hash.ComputeHash(archive)).Replace("-", "").ToLowerInvariant();
             }
             fixture.Server.Files["/1.0.1.0.7z"] = archive;
-            var manager = UpdateManager.Instance;
             void ServePatchList(string served) => fixture.Server.Pages["/patchlist.txt"] =
                 "\"1.0.0.0\": {\"size\": 10, \"url\": \"http://127.0.0.1/1.0.0.0.7z\", \"md5\": \"\"}, " +
                 $"\"1.0.1.0\": {{\"size\": {archive.Length}, \"url\": \"{fixture.Server.BaseUrl}1.0.1.0.7z\", \"md5\": \"{served}\"}}";

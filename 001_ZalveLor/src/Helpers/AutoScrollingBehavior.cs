@@ -91,8 +91,8 @@ namespace ZalveLor.Helpers
         }
 
         /// <summary>
-        /// Runs on every text change and subscribes ScrollChanged again each time it finds a
-        /// ScrollViewer.
+        /// Runs on every text change; ScrollChanged is subscribed once to the ScrollViewer it
+        /// finds.
         /// </summary>
         private void GetTextBoxScrollViewer(TextBox textBox)
         {
@@ -108,6 +108,7 @@ namespace ZalveLor.Helpers
             }
 
             TextBoxScroll = childScrollViewer;
+            TextBoxScroll.ScrollChanged -= AssociatedObject_ScrollChanged;
             TextBoxScroll.ScrollChanged += AssociatedObject_ScrollChanged;
             // Sets the flag right away, so a box that starts empty counts as scrolled down.
             UpdateIsScrolledDown();

@@ -15,6 +15,13 @@ namespace ZalveLor.Helpers
     public class CdHelper
     {
         private static object _clickObj = null;
+
+        /// <summary>
+        /// Marks the EventTrigger that OnSetCoolDown adds, so that only this one is removed again.
+        /// </summary>
+        private static readonly DependencyProperty IsCoolDownTriggerProperty =
+            DependencyProperty.RegisterAttached("IsCoolDownTrigger", typeof(bool), typeof(CdHelper), new PropertyMetadata(false));
+
         //静默时间
         public static readonly DependencyProperty CoolDownProperty =
             DependencyProperty.RegisterAttached("CoolDown", typeof(double), typeof(CdHelper), new FrameworkPropertyMetadata(OnSetCoolDown));
@@ -83,6 +90,7 @@ namespace ZalveLor.Helpers
                 TryRemoveCoolDownTrigger(sender as FrameworkElement, targetEvent);
                 //添加动画
                 EventTrigger trigger = new EventTrigger { RoutedEvent = targetEvent };
+                trigger.SetValue(IsCoolDownTriggerProperty, true);
                 trigger.Actions.Add(new BeginStoryboard { Storyboard = story });
                 (sender as FrameworkElement).Triggers.Add(trigger);
             }
@@ -93,15 +101,15 @@ namespace ZalveLor.Helpers
         }
 
         /// <summary>
-        /// Removes only the last EventTrigger on the given event; an unrelated trigger on that
-        /// event could also be removed.
+        /// Removes only the last cool-down EventTrigger on the given event; the control's own
+        /// triggers stay.
         /// </summary>
         private static void TryRemoveCoolDownTrigger(FrameworkElement element, RoutedEvent evt)
         {
             TriggerBase coolDownTrigger = null;
             foreach (TriggerBase trigger in element.Triggers)
             {
-                if (trigger is EventTrigger && (trigger as EventTrigger).RoutedEvent == evt)
+                if (trigger is EventTrigger && (trigger as EventTrigger).RoutedEvent == evt && (bool)trigger.GetValue(IsCoolDownTriggerProperty))
                 {
                     coolDownTrigger = trigger;
                 }

@@ -114,14 +114,14 @@ namespace ZalveLor.Helpers
         }
 
         /// <summary>
-        /// Climbs only the visual tree and never tests the child itself; the nearest T wins. A Run
-        /// is a content element and not a Visual, and VisualTreeHelper.GetParent accepts only
-        /// Visual or Visual3D, so a Run returns null.
+        /// Climbs only the visual tree and never tests the child itself; the nearest T wins. A
+        /// content element such as a Run or a Hyperlink is not a Visual, and
+        /// VisualTreeHelper.GetParent accepts only Visual or Visual3D, so it returns null.
         /// </summary>
         public static T FindParent<T>(DependencyObject child)
                 where T : DependencyObject
         {
-            if (child.GetType() == typeof(Run)) return null;
+            if (!(child is Visual || child is System.Windows.Media.Media3D.Visual3D)) return null;
 
             DependencyObject parentObject = VisualTreeHelper.GetParent(child);
 

@@ -68,6 +68,17 @@ namespace ZalveLor.View
 
         void OnComplete(IAsyncResult ar)
         {
+            // EndInvoke rethrows what the job threw; a job that failed gives false.
+            var succeeded = true;
+            try
+            {
+                m_job.EndInvoke(ar);
+            }
+            catch (Exception)
+            {
+                succeeded = false;
+            }
+
             Dispatcher.Invoke(() =>
             {
                 // After a timeout or a manual close, keep the existing result and do not close
@@ -75,7 +86,7 @@ namespace ZalveLor.View
                 if (!IsVisible)
                     return;
 
-                dialogResult = true;
+                dialogResult = succeeded;
                 Close();
             });
         }

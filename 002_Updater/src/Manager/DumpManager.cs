@@ -62,7 +62,7 @@ namespace Updater.Manager
         {
             try
             {
-                var fs = new FileStream(dmpPath, FileMode.OpenOrCreate, FileAccess.ReadWrite);
+                var fs = new FileStream(dmpPath, FileMode.Create, FileAccess.ReadWrite);
                 Process currentProcess = Process.GetCurrentProcess();
 
                 MiniDumpExceptionInformation exceptionInfo = new MiniDumpExceptionInformation();

@@ -181,6 +181,7 @@ namespace Updater.Manager
                 // Check failed if process maybe no exit or the major version is not the major version we aimed
                 if ((process == null) || (!process.HasExited) || (GetCurrentVersion() != lastMajorVersion))
                 {
+                    process?.Dispose();
                     UrgentLog.Error("InstallProduct failed, installer: " + installer, "InstallProduct");
                     string message = "安装失败，请关闭" + ProductTitle + "、杀毒软件以及其他占用文件的应用程序后重试";
                     var result = DialogService.ShowCustomMessageBox(ServiceLocator.Current.GetInstance<MainViewModel>(), message, MessageBoxButton.OKCancel, "重试", "");
@@ -191,6 +192,7 @@ namespace Updater.Manager
                     }
                     continue;
                 }
+                process.Dispose();
                 break;
             } while (true);
             return true;
@@ -206,7 +208,14 @@ namespace Updater.Manager
                 {
                     if (item.Id != cur.Id)
                     {
-                        item.Kill();
+                        // One process that can't be killed doesn't keep the others alive.
+                        try
+                        {
+                            item.Kill();
+                        }
+                        catch (Exception)
+                        {
+                        }
                     }
                 }
             }
@@ -410,6 +419,8 @@ namespace Updater.Manager
                             "无效的大版本安装包",
                             MessageBoxButton.OK, "", "");
                         installer = null;
+                        ErrorMessage = $"无效的安装包{lastMajorVersion}，请重试";
+                        return false;
                     }
                 }
                 if (pVersion != null && lastMinorVersion > CurrentVersion)
@@ -444,7 +455,9 @@ namespace Updater.Manager
                     Timeout = 2000, // 2sec, just ignore 
                     ResponseWriter = (stream) =>
                     {
-                        StringBuilder sb = new StringBuilder();
+                        // The bytes are decoded at the end, so a character split between two reads
+                        // stays whole.
+                        MemoryStream received = new MemoryStream();
                         byte[] buffer = new byte[4096];
                         while (true)
                         {
@@ -453,9 +466,9 @@ namespace Updater.Manager
                             {
                                 break;
                             }
-                            sb.Append(Encoding.UTF8.GetString(buffer, 0, cbSize));
+                            received.Write(buffer, 0, cbSize);
                         }
-                        notice = sb.ToString();
+                        notice = Encoding.UTF8.GetString(received.ToArray());
                     },
                 };
                 var client = new NetClient("https://update.example/game_notice");

@@ -7,6 +7,7 @@ using System.Windows.Controls;
 using System.Windows.Media.Imaging;
 using Image = System.Windows.Controls.Image;
 using FileHandler = Mcl.Core.Utils.FileHandler;
+using HashHelper = Mcl.Core.Utils.HashHelper;
 using Logger = Mcl.Core.Utils.Logger;
 
 namespace ZalveLor.Controls.CacheImage
@@ -130,9 +131,9 @@ namespace ZalveLor.Controls.CacheImage
                 return;
             }
 
-            // The cache name is only the last URL segment, so ".../a/logo.png" and
-            // ".../b/logo.png" map to the same cached file.
-            var fileName = uri.Segments[uri.Segments.Length - 1];
+            // The cache name is the hash of the whole URL with the last segment's extension, so
+            // ".../a/logo.png" and ".../b/logo.png" or "logo.png?v=2" get files of their own.
+            var fileName = HashHelper.Compute(uri.AbsoluteUri) + Path.GetExtension(uri.AbsolutePath);
             var localFile = Path.Combine(CachePath, fileName);
             if (FileHandler.IsFile(localFile))
             {
@@ -147,6 +148,9 @@ namespace ZalveLor.Controls.CacheImage
                 var tempFile = Path.Combine(CachePath, Guid.NewGuid().ToString());
                 myWebClient.DownloadFileCompleted += delegate(object sender, AsyncCompletedEventArgs args)
                 {
+                    // When ImageUrl has changed meanwhile, Source belongs to the newer URL and is
+                    // left alone; the file is still cached.
+                    var isCurrent = img.ImageUrl == path;
                     if (args.Error != null)
                     {
                         // An empty NotAvailableImage falls back to DefaultImageUrl. A WebException
@@ -157,7 +161,10 @@ namespace ZalveLor.Controls.CacheImage
                         var defaultImage = args.Error is WebException
                             ? img.NotAvailableImage
                             : img.DefaultImageUrl;
-                        SetSource(img, defaultImage);
+                        if (isCurrent)
+                        {
+                            SetSource(img, defaultImage);
+                        }
                         FileHandler.Delete(tempFile);
                         return;
                     }
@@ -166,7 +173,10 @@ namespace ZalveLor.Controls.CacheImage
                     // this one discarded.
                     if (FileHandler.IsFile(localFile))
                     {
-                        SetSource(img, localFile);
+                        if (isCurrent)
+                        {
+                            SetSource(img, localFile);
+                        }
                         FileHandler.Delete(tempFile);
                         return;
                     }
@@ -176,7 +186,10 @@ namespace ZalveLor.Controls.CacheImage
                         FileHandler.MoveFile(tempFile, localFile);
                     }
 
-                    SetSource(img, localFile);
+                    if (isCurrent)
+                    {
+                        SetSource(img, localFile);
+                    }
                 };
                 // Shows the default image while the download is pending.
                 SetSource(img, img.DefaultImageUrl);

@@ -121,10 +121,14 @@ namespace ZalveLor.Controls.Carousel
         }
 
         /// <summary>
-        /// Places items 36° apart starting at 0°, then starts the 3-second auto-advance timer.
+        /// Places items 36° apart starting at 0°, then starts the 3-second auto-advance timer. The
+        /// cards and the timer of an earlier list are dropped first.
         /// </summary>
         public void CreateElements()
         {
+            CvMain.Children.Clear();
+            CurNavItem = null;
+            _timer?.Stop();
             TotalDegree = ImgList.Count * _averageDegree;
             ElementList = new List<ImageItem>();
             for (var i = 0; i < ImgList.Count; i++)
@@ -143,6 +147,7 @@ namespace ZalveLor.Controls.Carousel
             _timer.Interval = new TimeSpan(0, 0, 3);
             _timer.Tick += OnTimedEvent;
             _timer.Start();
+            Unloaded -= Carousel2DView_Unloaded;
             Unloaded += Carousel2DView_Unloaded;
             UpdateLocation();
         }
@@ -154,12 +159,12 @@ namespace ZalveLor.Controls.Carousel
         }
 
         /// <summary>
-        /// Auto-advance needs at least two items and pauses for 6 s after a click (60,000,000 ticks
-        /// of 100 ns).
+        /// Auto-advance needs at least two items, waits while the user drags, and pauses for 6 s
+        /// after a click (60,000,000 ticks of 100 ns).
         /// </summary>
         private void OnTimedEvent(object sender, EventArgs e)
         {
-            if (ElementList.Count < 2)
+            if (ElementList.Count < 2 || (IsMouseDown && Mouse.LeftButton == MouseButtonState.Pressed))
             {
                 return;
             }
@@ -175,13 +180,13 @@ namespace ZalveLor.Controls.Carousel
 
         /// <summary>
         /// Moves to the next item, wrapping from last to first. With none chosen it starts at index
-        /// 1, so at least two items are required.
+        /// 1, or at the only item.
         /// </summary>
         private void SetNextItem()
         {
             if (CurNavItem == null)
             {
-                CurNavItem = ElementList[1];
+                CurNavItem = ElementList[Math.Min(1, ElementList.Count - 1)];
                 return;
             }
 

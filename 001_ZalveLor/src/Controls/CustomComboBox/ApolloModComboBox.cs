@@ -36,12 +36,13 @@ namespace ZalveLor.Controls.CustomComboBox
 
         /// <summary>
         /// True hands the ListBox's SelectedItems and all of its Items to ListHelper.Update; false
-        /// empties the selection. ListBox is only assigned in OnApplyTemplate.
+        /// empties the selection. ListBox is only assigned in OnApplyTemplate; before then this does
+        /// nothing.
         /// </summary>
         private static void IsCheckedChangeCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var dependencyObject = d as ApolloModComboBox;
-            if (dependencyObject == null)
+            if (dependencyObject == null || dependencyObject.ListBox == null)
             {
                 return;
             }

@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
-using GalaSoft.MvvmLight.Threading;
 using ZalveLor.Helpers;
 using Timer = System.Timers.Timer;
 
@@ -82,13 +81,16 @@ namespace ZalveLor.Controls.CustomComboBox
 
         private void M_timer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
-            var template = Template.FindName("DropDownScrollViewer", this);
-            if (template != null)
+            // System.Timers.Timer raises Elapsed on a thread-pool thread, so the template lookup
+            // and the scroll are sent to this control's dispatcher.
+            Dispatcher.BeginInvoke(new Action(() =>
             {
-                // System.Timers.Timer raises Elapsed on a thread-pool thread, so the scroll is
-                // sent to the UI dispatcher.
-                DispatcherHelper.CheckBeginInvokeOnUI(() => { (template as ScrollViewer).ScrollToTop(); });
-            }
+                var template = Template.FindName("DropDownScrollViewer", this);
+                if (template != null)
+                {
+                    (template as ScrollViewer).ScrollToTop();
+                }
+            }));
         }
 
         private void SetSelectedItems()

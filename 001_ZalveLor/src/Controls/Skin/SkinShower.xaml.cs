@@ -299,7 +299,7 @@ namespace ZalveLor.Controls.Skin
                    "IsSlim",
                    typeof(bool),
                    typeof(SkinShower),
-               new PropertyMetadata(false));
+               new PropertyMetadata(false, new PropertyChangedCallback(SkinImageChangedCallback)));
 
         #endregion
 
@@ -327,7 +327,7 @@ namespace ZalveLor.Controls.Skin
                      "GeometryFile",
                      typeof(string),
                      typeof(SkinShower),
-                 new PropertyMetadata(""));
+                 new PropertyMetadata("", new PropertyChangedCallback(SkinImageChangedCallback)));
 
         #endregion
 
@@ -778,10 +778,10 @@ namespace ZalveLor.Controls.Skin
                 setRotationAngle(skinPartCollection, SkinPart.RightLegWear, bodyRotationFactorY * 30);
             }
 
-            // Auto rotation turns the yaw by a tenth of the speed on every frame update. Only the
-            // Y angle changes here, not the pitch axis that the CameraYaw setter maintains.
+            // Auto rotation turns the yaw by a tenth of the speed on every frame update, through
+            // CameraYaw so that the pitch axis follows.
             if (AutoRotationSpeed != 0) {
-                cameraRotateAxisY.Angle += AutoRotationSpeed / 10.0;
+                CameraYaw += AutoRotationSpeed / 10.0;
             }
         }
 
@@ -801,6 +801,8 @@ namespace ZalveLor.Controls.Skin
         /// </summary>
         private void SSMouseLeftButtonUp(object sender, MouseButtonEventArgs e) {
             this.ReleaseMouseCapture();
+            // The next drag starts over from a new anchor point.
+            _pressed = false;
         }
 
         /// <summary>
@@ -1058,12 +1060,8 @@ namespace ZalveLor.Controls.Skin {
         public static readonly Point3D rightArmSlimWear = SkinShowerUtility.pointAdd(rightArmSlim, new Point3D(1, 1, 1));
         public static readonly Point3D leftArmWear = SkinShowerUtility.pointAdd(leftArm, new Point3D(1, 1, 1));
         public static readonly Point3D leftArmSlimWear = SkinShowerUtility.pointAdd(leftArmSlim, new Point3D(1, 1, 1));
-        /// <summary>
-        /// Leg wear reuses the leg scale with no +1 padding, unlike the other wear parts, so a leg
-        /// and its wear share the same box size.
-        /// </summary>
-        public static readonly Point3D rightLegWear = rightLeg;
-        public static readonly Point3D leftLegWear = leftLeg;
+        public static readonly Point3D rightLegWear = SkinShowerUtility.pointAdd(rightLeg, new Point3D(1, 1, 1));
+        public static readonly Point3D leftLegWear = SkinShowerUtility.pointAdd(leftLeg, new Point3D(1, 1, 1));
         #endregion
     }
 }

@@ -78,9 +78,10 @@ namespace ZalveLor.Controls.Skin
             // rather than showing the previous skin.
             Clear();
 
-            // The three conditions are joined by &&, so the texture is rejected only when all
-            // three fail.
-            if (bmp.PixelWidth != 128 && bmp.PixelWidth % 64 != 0 && bmp.PixelHeight != 32)
+            // Takes a square texture whose width is a multiple of 64, or the old 64 by 32 one; any
+            // other size would put the crop rects outside the bitmap.
+            if (bmp.PixelWidth % 64 != 0 || (bmp.PixelHeight != bmp.PixelWidth && bmp.PixelHeight != 32) ||
+                (bmp.PixelHeight == 32 && bmp.PixelWidth != 64))
             {
                 Logger.Default.Info("[StaticSkinShower updateSkin] bmp PixelHeight !128 || != 64 || 32");
                 return;
@@ -93,7 +94,8 @@ namespace ZalveLor.Controls.Skin
             // Each n / 4 * 4 rounds n down to a multiple of 4 using integer division. For example,
             // 20 / 4 * 4 = 20, so for a width of 64 the body rect is (20,20,8,12).
             CroppedBitmap bodyImageBitmap = new CroppedBitmap(bmp, new Int32Rect(20 / 4 * 4 * widthQuadraple, 20 / 4 * 4 * widthQuadraple, 8 / 4 * 4 * widthQuadraple, 12 / 4 * 4 * widthQuadraple));
-            CroppedBitmap rightArmImageBitmap = new CroppedBitmap(bmp, new Int32Rect(44 / 4 * 4 * widthQuadraple, 20 / 4 * 4 * widthQuadraple, 4 / 4 * 4 * widthQuadraple, 12 / 4 * 4 * widthQuadraple));
+            // The arms are cropped 3 units wide, the width they are laid out at.
+            CroppedBitmap rightArmImageBitmap = new CroppedBitmap(bmp, new Int32Rect(44 / 4 * 4 * widthQuadraple, 20 / 4 * 4 * widthQuadraple, 3 * widthQuadraple, 12 / 4 * 4 * widthQuadraple));
             CroppedBitmap rightLegImageBitmap = new CroppedBitmap(bmp, new Int32Rect(4 / 4 * 4 * widthQuadraple, 20 / 4 * 4 * widthQuadraple, 4 / 4 * 4 * widthQuadraple, 12 / 4 * 4 * widthQuadraple));
 
             BitmapSource leftArmImageBitmap = null;
@@ -109,13 +111,12 @@ namespace ZalveLor.Controls.Skin
             // rects are not scaled by widthQuadraple.
             if (bmp.PixelHeight == 32) //线性填充材质
             {
-                leftArmImageBitmap = new TransformedBitmap(new CroppedBitmap(bmp, new Int32Rect(44, 20, 4, 12)), new ScaleTransform(-1, 1));
+                leftArmImageBitmap = new TransformedBitmap(new CroppedBitmap(bmp, new Int32Rect(44, 20, 3, 12)), new ScaleTransform(-1, 1));
                 leftLegImageBitmap = new TransformedBitmap(new CroppedBitmap(bmp, new Int32Rect(4, 20, 4, 12)), new ScaleTransform(-1, 1));
             }
             else
             {
 
-                // The left arm is cropped 3 units wide, not 4.
                 leftArmImageBitmap = new CroppedBitmap(bmp, new Int32Rect(36 / 4 * 4 * widthQuadraple, 52 / 4 * 4 * widthQuadraple, 3 * widthQuadraple, 12 / 4 * 4 * widthQuadraple));
                 leftLegImageBitmap = new CroppedBitmap(bmp, new Int32Rect(20 / 4 * 4 * widthQuadraple, 52 / 4 * 4 * widthQuadraple, 4 / 4 * 4 * widthQuadraple, 12 / 4 * 4 * widthQuadraple));
 

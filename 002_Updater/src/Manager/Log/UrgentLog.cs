@@ -88,7 +88,7 @@ namespace Updater.Manager.Log
         {
             try
             {
-                ((HttpWebRequest)result.AsyncState).EndGetResponse(result);
+                ((HttpWebRequest)result.AsyncState).EndGetResponse(result).Close();
             }
             catch (Exception e)
             {
