@@ -297,7 +297,7 @@ namespace Updater.Manager
 
             // exception report
             {
-                Singleton<LogManager>.Instance.LogCrashReport(eMessage);
+                LogManager.Instance.LogCrashReport(eMessage);
             }
 
             // dump file
@@ -324,10 +324,10 @@ namespace Updater.Manager
                 var environmentDataJsonString = this.GetEnvironment();
                 FileHandler.Write(environmentFile, environmentDataJsonString);
 
-                string productName = UpdateManager.UpdaterName;
-                string productVersion = UpdateManager.UpdaterName;
+                string uid = UpdateManager.UpdaterName;
+                string urs = UpdateManager.UpdaterName;
                 // Both are seeded with UpdaterName so they hold a value before the config lookup.
-                LocalDataHelper.GetFirstProductConfig(ref productVersion, ref productName);
+                LocalDataHelper.GetFirstProductConfig(ref urs, ref uid);
 
                 string launcherName = UpdateManager.UpdaterName;
                 string launcherVersion = FileVersionHelper.GetVersion(null);

@@ -231,7 +231,7 @@ namespace Updater.Manager
             {
                 KillAllProcessByName(ProductName);
                 FileResponse response = FileHandler.CopyDir(patch, GetInstallLocation(), true);
-                Version version = GetCurrentVersion();
+                GetCurrentVersion();
                 if (response.Code == 0)
                 {
                     if (PatchingVersion != CurrentVersion)

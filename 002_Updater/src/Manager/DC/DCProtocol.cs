@@ -29,7 +29,7 @@ namespace Updater.Manager.DC
         {
             try
             {
-                if(string.IsNullOrEmpty(Singleton<global::Updater.Manager.DC.DCManager>.Instance.DCWebUrl))
+                if(string.IsNullOrEmpty(DCManager.Instance.DCWebUrl))
                 {
                     return;
                 }
@@ -45,7 +45,7 @@ namespace Updater.Manager.DC
                     tag2 = tag2,
                     tag3 = tag3
                 };
-                UrgentLog.Post<DiagnosticLog.Request>(Singleton<global::Updater.Manager.DC.DCManager>.Instance.DCWebUrl + DiagnosticLog.url, request);
+                UrgentLog.Post<DiagnosticLog.Request>(DCManager.Instance.DCWebUrl + DiagnosticLog.url, request);
             }
             catch(Exception e)
             {

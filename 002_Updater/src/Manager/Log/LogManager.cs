@@ -20,7 +20,7 @@ namespace Updater.Manager.Log
             string localMac = WindowsSystemHelper.GetMACAddress();
             string diskSN = WindowsSystemHelper.GetDiskNum();
             string localUdid = WindowsSystemHelper.GetUdid(diskSN);
-            string appVersion = Singleton<UpdateManager>.Instance.GetCurrentVersion().ToString();
+            string appVersion = UpdateManager.Instance.GetCurrentVersion().ToString();
             string windowsVersion = WindowsSystemHelper.GetOSFriendlyName();
             string productName = UpdateManager.UpdaterName;
             string installPosition = UpdateManager.UpdaterName;
@@ -72,7 +72,7 @@ namespace Updater.Manager.Log
                     update_status = update_status,
                     update_time = update_time,
                     use_time = use_time,
-                    app_ver = Singleton<UpdateManager>.Instance.GetCurrentVersion().ToString(),
+                    app_ver = UpdateManager.Instance.GetCurrentVersion().ToString(),
                 };
 
                 OperationData<UpdateLogEntity> entity = new OperationData<UpdateLogEntity>() { op_data = report };

@@ -50,8 +50,7 @@ namespace Updater.Manager.Log
             // Set max-connections-per-server config
             SetDefaultConnectionLimit();
             // init param
-            LogPublicData data;
-            data = LogManager.Instance.GetLogPublicData();
+            LogPublicData data = LogManager.Instance.GetLogPublicData();
             UrgentLogData urgentData = null;
 
             if(data == null)
@@ -106,7 +105,7 @@ namespace Updater.Manager.Log
                 httpWebRequest.ContentType = "application/json";
                 httpWebRequest.Timeout = 2000;
                 byte[] bytes = Encoding.UTF8.GetBytes(str);
-                httpWebRequest.ContentLength = (long)bytes.Length;
+                httpWebRequest.ContentLength = bytes.Length;
                 using (Stream requestStream = httpWebRequest.GetRequestStream())
                 {
                     requestStream.Write(bytes, 0, bytes.Length);
