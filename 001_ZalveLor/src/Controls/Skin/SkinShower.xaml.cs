@@ -818,7 +818,7 @@ namespace ZalveLor.Controls.Skin
                     // A pointer position of exactly (0, 0) relative to the window is ignored.
                     // Otherwise it would be taken as a real point and cause a large jump in yaw
                     // and pitch.
-                    if (new double().CompareTo(mp.X) == 0 && new double().CompareTo(mp.Y) == 0)
+                    if (mp.X == 0 && mp.Y == 0)
                         return;
 
                     // The drag delta is measured in window coordinates, and one pixel of movement
