@@ -28,7 +28,7 @@ namespace Updater.Manager.Log
             LocalDataHelper.GetFirstProductConfig(ref productName, ref installPosition);
             var updaterVersion = FileVersionHelper.GetVersion(null);
 
-            m_publicData = new LogPublicData(os_type, localMac, localUdid, appVersion, diskSN, windowsVersion, productName, installPosition, updaterVersion, "GalmeBexUpdater");
+            m_publicData = new LogPublicData(os_type, localMac, localUdid, appVersion, diskSN, windowsVersion, productName, installPosition, updaterVersion, UpdateManager.UpdaterName);
         }
 
         public LogPublicData GetLogPublicData()
